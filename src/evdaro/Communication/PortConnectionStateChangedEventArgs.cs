@@ -1,0 +1,9 @@
+using System;
+
+namespace evdaro.Communication
+{
+    public class PortConnectionStateChangedEventArgs : EventArgs
+    {
+        public enumConnectionState ConnectionState { get; set; }
+    }
+}
