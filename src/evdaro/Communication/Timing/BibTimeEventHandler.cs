@@ -1,0 +1,6 @@
+using evdaro.Competition;
+
+namespace evdaro.Communication.Timing
+{
+    public delegate void BibTimeEventHandler(object sender, int bib, Time time);
+}

@@ -1,0 +1,8 @@
+namespace evdaro.Communication.Timing
+{
+    public enum SecondsOrPointsTypes
+    {
+        Seconds,
+        Points
+    }
+}
