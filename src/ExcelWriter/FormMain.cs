@@ -2151,6 +2151,7 @@ namespace ExcelWriter
             connectionTab.Controls.Add(requestChannelTimesButton);
             connectionTab.Controls.Add(timyGroup);
             connectionTab.Controls.Add(timingGroup);
+            connectionTab.ContextMenuStrip = commandMenu;
             resources.ApplyResources(connectionTab, StringResources.GetString(4524));
             connectionTab.Name = StringResources.GetString(4524);
             connectionTab.UseVisualStyleBackColor = true;
