@@ -910,6 +910,7 @@ namespace ExcelWriter
             {
                 MessageBox.Show(localization.GetString(StringResources.GetString(12382)), localization.GetString(StringResources.GetString(13748)), MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
+            excelStarted = true;
         }
 
         /// <summary>
