@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using SoftwareUpdate;
 using Xunit;
@@ -48,14 +49,14 @@ namespace ExcelWriter.Tests
         }
 
         [Fact]
-        public void NewerVersionIsOfferedAndOpenedWhenTaken()
+        public async Task NewerVersionIsOfferedAndOpenedWhenTaken()
         {
             var taken = new AnsweredUpdateService(UpdateFile("2.1"), DialogResult.Yes);
             Assert.True(taken.CheckForUpdatesAndShowDialog());
             Assert.Equal("https://downloads.example/setup-2.1.exe", taken.Opened);
 
             var declined = new AnsweredUpdateService(UpdateFile("2.1"), DialogResult.No);
-            declined.AutomaticallyCheckForUpdates().Wait();
+            await declined.AutomaticallyCheckForUpdates();
             Assert.Single(declined.Messages);
             Assert.Null(declined.Opened);
         }
@@ -63,10 +64,10 @@ namespace ExcelWriter.Tests
         [Theory]
         [InlineData("2.0")]
         [InlineData("1.9.5")]
-        public void SameOrOlderVersionIsNotOffered(string version)
+        public async Task SameOrOlderVersionIsNotOffered(string version)
         {
             var automatic = new AnsweredUpdateService(UpdateFile(version), DialogResult.Yes);
-            automatic.AutomaticallyCheckForUpdates().Wait();
+            await automatic.AutomaticallyCheckForUpdates();
             Assert.Empty(automatic.Messages);
 
             var asked = new AnsweredUpdateService(UpdateFile(version), DialogResult.Yes);
@@ -75,7 +76,7 @@ namespace ExcelWriter.Tests
         }
 
         [Fact]
-        public void UnreadableAddressIsReportedOnlyWhenAsked()
+        public async Task UnreadableAddressIsReportedOnlyWhenAsked()
         {
             var missing = new Uri(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).AbsoluteUri;
 
@@ -84,7 +85,7 @@ namespace ExcelWriter.Tests
             Assert.Contains("could not be read", Assert.Single(asked.Messages));
 
             var automatic = new AnsweredUpdateService(missing, DialogResult.OK);
-            automatic.AutomaticallyCheckForUpdates().Wait();
+            await automatic.AutomaticallyCheckForUpdates();
             Assert.Empty(automatic.Messages);
         }
     }
