@@ -48,7 +48,7 @@ namespace ExcelWriter
         public TimingSettings TimingSettings { get; set; } = new TimingSettings();
         public TimingSettings Timing2Settings { get; set; } = new TimingSettings() { SerialSettings = { Port = "COM2" } };
         public TimyUsbSettings TimyUsbSettings { get; set; } = new TimyUsbSettings();
-        public TimingSettings IDCamSettings { get; set; } = new TimingSettings() { Mode = evdaro.Communication.CommunicationModes.TcpClient };
+        public TimingSettings IDCamSettings { get; set; } = new TimingSettings();
         public FormPositionSettings FormsPosition { get; set; } = new FormPositionSettings();
 
         /// <summary>
