@@ -14,7 +14,7 @@ namespace evdaro.Communication
     /// </summary>
     public class Communication
     {
-        protected readonly Form syncroForm;
+        readonly Form syncroForm;
         SerialPort serialPort;
         TcpClient tcpClient;
         TcpServer tcpServer;

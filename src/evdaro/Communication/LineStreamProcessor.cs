@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -33,12 +34,12 @@ namespace evdaro.Communication
             var lineEnd = settings.lineEndParsed;
             var lines = new List<LineReceivedEventArgs>();
             int end;
-            while (lineEnd.Length > 0 && (end = pending.ToString().IndexOf(lineEnd)) >= 0)
+            while (lineEnd.Length > 0 && (end = pending.ToString().IndexOf(lineEnd, StringComparison.Ordinal)) >= 0)
             {
                 var line = pending.ToString(0, end);
                 pending.Remove(0, end + lineEnd.Length);
 
-                var begin = lineBegin.Length > 0 ? line.IndexOf(lineBegin) : -1;
+                var begin = lineBegin.Length > 0 ? line.IndexOf(lineBegin, StringComparison.Ordinal) : -1;
                 if (begin >= 0)
                     line = line.Substring(begin + lineBegin.Length);
 

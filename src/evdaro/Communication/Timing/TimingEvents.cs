@@ -62,7 +62,7 @@ namespace evdaro.Communication.Timing
             ChannelTypes channelType;
             switch (info)
             {
-                case ' ': channelType = channel.StartsWith("c") && channel.EndsWith("M") ? ChannelTypes.Manually : ChannelTypes.Regular; break;
+                case ' ': channelType = channel.StartsWith("c", StringComparison.Ordinal) && channel.EndsWith("M", StringComparison.Ordinal) ? ChannelTypes.Manually : ChannelTypes.Regular; break;
                 case 'm': channelType = ChannelTypes.Duplicated; break;
                 case '?': channelType = ChannelTypes.InvalidBib; break;
                 case 'c':
