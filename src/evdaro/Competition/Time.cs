@@ -66,10 +66,14 @@ namespace evdaro.Competition
         /// </summary>
         public string GetTime(bool allDecimals)
         {
-            var decimals = allDecimals ? 4 : Decimals;
+            return Format(allDecimals ? 4 : Decimals, InSeconds);
+        }
+
+        string Format(int decimals, bool inSeconds)
+        {
             var fraction = decimals == 0 ? "" : "." + (Value % perSecond).ToString("0000").Substring(0, decimals);
             var seconds = Value / perSecond;
-            if (InSeconds)
+            if (inSeconds)
                 return seconds + fraction;
             return string.Format("{0:00}:{1:00}:{2:00}{3}", seconds / 3600, seconds / 60 % 60, seconds % 60, fraction);
         }
@@ -89,7 +93,7 @@ namespace evdaro.Competition
         /// </summary>
         public string GetExcelDaytime()
         {
-            return new Time() { Value = Value, Decimals = 4 }.GetTime(true);
+            return Format(4, false);
         }
 
         /// <summary>

@@ -74,32 +74,30 @@ namespace evdaro.Communication.Timing
             }
 
             decimal number;
-            var isNumber = decimal.TryParse(value.Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out number);
             Time time;
-            var isTime = Time.TryParse(value, out time);
             switch (channel)
             {
                 case "RT":
-                    RaiseBibTime(info == 'm' ? BibMemorytime : BibTimeFinished, bibInteger, time);
+                    RaiseBibTime(info == 'm' ? BibMemorytime : BibTimeFinished, bibInteger, value);
                     break;
                 case "TT":
                 case "RTT":
-                    RaiseBibTime(BibTotaltimeFinished, bibInteger, time);
+                    RaiseBibTime(BibTotaltimeFinished, bibInteger, value);
                     break;
                 case "SQ":
-                    RaiseBibTime(BibSequentialTime, bibInteger, time);
+                    RaiseBibTime(BibSequentialTime, bibInteger, value);
                     break;
                 case "kmh":
                 case "m/s":
                 case "mph":
-                    if (isNumber)
+                    if (TryParseNumber(value, out number))
                         Events.OnEvent(Speed, this, new SpeedEventArgs() { Bib = bib, BibInteger = bibInteger, Channel = channel, Speed = number }, syncroObject);
                     break;
                 case "P":
                 case "PTM":
                 case "TP":
                 case "PTO":
-                    if (isNumber)
+                    if (TryParseNumber(value, out number))
                         Events.OnEvent(SecondsOrPointsReceived, this, new SecondsOrPointsEventArgs()
                         {
                             BibInteger = bibInteger,
@@ -111,16 +109,22 @@ namespace evdaro.Communication.Timing
                         }, syncroObject);
                     break;
                 default:
-                    if (isTime && channelFormat.IsMatch(channel))
+                    if (channelFormat.IsMatch(channel) && Time.TryParse(value, out time))
                         Events.OnEvent(Channel, this, new ChannelEventArgs() { BibInteger = bibInteger, Channel = channel, Time = time, ChannelType = channelType }, syncroObject);
                     break;
             }
         }
 
-        void RaiseBibTime(BibTimeEventHandler handler, int bib, Time time)
+        void RaiseBibTime(BibTimeEventHandler handler, int bib, string value)
         {
-            if (time != null)
+            Time time;
+            if (Time.TryParse(value, out time))
                 Events.OnEvent(handler, syncroObject, this, bib, time);
+        }
+
+        static bool TryParseNumber(string value, out decimal number)
+        {
+            return decimal.TryParse(value.Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out number);
         }
     }
 }
