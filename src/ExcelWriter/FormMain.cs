@@ -1053,11 +1053,8 @@ namespace ExcelWriter
 
         private void ResetButton_Click(object sender, EventArgs e)
         {
-            // Interaction is set to advance rows here, but PresetMappingButton_Click then checks
-            // the find-by-bib radio. InitializeFromSettings shows the mode that is stored after
-            // that call.
             settings.Interaction = Settings.enumInteraction.AdvanceRows; //Default
-            PresetMappingButton_Click(null, null);
+            DefaultMappingButton_Click(null, null);
             settings.UseSystemTray = false;
             InitializeFromSettings();
             MessageBox.Show(localization.GetString(StringResources.GetString(1534)), localization.GetString(StringResources.GetString(1635)), MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -1592,7 +1589,7 @@ namespace ExcelWriter
 
                 // A mapping without a bib column cannot locate a row, so nothing is written for
                 // this entry.
-                if (row[1] == null || row[1] == DBNull.Value || ((string)row[3]).Trim() == "")
+                if (row[1] == null || row[1] == DBNull.Value || ((string)row[1]).Trim() == "")
                     return;
 
                 //Token: Bib

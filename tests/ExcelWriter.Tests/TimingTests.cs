@@ -116,8 +116,8 @@ namespace ExcelWriter.Tests
             Assert.Equal("Alge Tdc 8000", facade.SelectedDevice.ToString());
 
             var notListed = new SupportedTimingDeviceFacade(Devices.Alge_Mt1, (Devices)TimyDevices.Alge_Timy_Backup, supported);
-            Assert.Null(notListed.SelectedDevice);
-            Assert.Null(notListed.SelectedUsbDevice);
+            Assert.Same(notListed.SupportedDevices[0], notListed.SelectedDevice);
+            Assert.Same(notListed.SupportedUsbDevices[0], notListed.SelectedUsbDevice);
         }
 
         [Fact]

@@ -6,7 +6,8 @@ using evdaro.Communication.Timing.Usb;
 namespace evdaro.Communication.Timing
 {
     /// <summary>
-    /// The devices that a program supports, for its lists, with the items of the stored choices.
+    /// The devices that a program supports, for its lists, with the items of the stored choices:
+    /// a stored device that a list does not hold gives that list's first item.
     /// </summary>
     public class SupportedTimingDeviceFacade
     {
@@ -14,8 +15,8 @@ namespace evdaro.Communication.Timing
         {
             SupportedDevices = supported.Select(device => new TimingDevice(device)).ToList();
             SupportedUsbDevices = SupportedDevices.Where(item => Enum.IsDefined(typeof(TimyDevices), (int)item.Device)).ToList();
-            SelectedDevice = SupportedDevices.FirstOrDefault(item => item.Device == selected);
-            SelectedUsbDevice = SupportedUsbDevices.FirstOrDefault(item => item.Device == selectedUsb);
+            SelectedDevice = SupportedDevices.FirstOrDefault(item => item.Device == selected) ?? SupportedDevices.FirstOrDefault();
+            SelectedUsbDevice = SupportedUsbDevices.FirstOrDefault(item => item.Device == selectedUsb) ?? SupportedUsbDevices.FirstOrDefault();
         }
 
         public List<TimingDevice> SupportedDevices { get; }
