@@ -145,6 +145,26 @@ namespace ExcelWriter.Tests
         }
 
         [Fact]
+        public void ObjectSentFirstStillLetsACorruptFrameBeReported()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var settings = new CommunicationSettings() { SerializationMode = StreamSerializationModes.Json };
+            var errors = new BlockingCollection<DeserializationExceptionEventArgs>();
+            using (var client = new TcpClient("localhost", ((IPEndPoint)listener.LocalEndpoint).Port))
+            {
+                var remote = new TcpServerClient(null, listener.AcceptSocket(), settings, null);
+                remote.DeserializationException += (sender, e) => errors.Add(e);
+                remote.Connect();
+                remote.Send((object)"first");
+                Loopback.Send(client, new byte[] { 3, 0, 0, 0, 1, 2, 3 });
+                Assert.Same(remote, Loopback.Take(errors).TcpServerClient);
+                remote.Disconnect(false);
+            }
+            listener.Stop();
+        }
+
+        [Fact]
         public void RefusedClientEndsDisconnected()
         {
             var settings = new CommunicationSettings() { Mode = CommunicationModes.TcpClient };

@@ -86,6 +86,7 @@ namespace evdaro.Communication.Tcp
                 }
                 clients.Add(client);
             }
+            client.Connect();
         }
 
         void Client_ConnectionStateChanged(object sender, ClientConnectionStateChangedEventArgs e)

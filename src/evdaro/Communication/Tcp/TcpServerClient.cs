@@ -28,6 +28,7 @@ namespace evdaro.Communication.Tcp
         protected JsonStreamSerializationProcessor jsonStreamSerialization;
         LineStreamProcessor lineProcessor;
         CommunicationSettings communicationSettings;
+        bool disconnected;
 
         internal TcpServerClient(Form syncroForm, Socket client, CommunicationSettings settings, Communication communication)
         {
@@ -37,8 +38,6 @@ namespace evdaro.Communication.Tcp
             this.communication = communication;
 
             RemoteEndpoint = (IPEndPoint)_client.RemoteEndPoint;
-
-            Connect();
 
             Dns.BeginGetHostEntry(RemoteEndpoint.Address, new AsyncCallback(EndGetHostEntry), null);
         }
@@ -200,7 +199,20 @@ namespace evdaro.Communication.Tcp
                 bytes = new byte[0]; 
             try
             {
-                _client.BeginSend(bytes, 0, bytes.Length, SocketFlags.None, null, null);
+                _client.BeginSend(bytes, 0, bytes.Length, SocketFlags.None, OnSent, null);
+            }
+            catch (Exception exc)
+            {
+                OnDebugOccured("Could not send message: " + exc.Message);
+                Disconnect(true);
+            }
+        }
+
+        private void OnSent(IAsyncResult sendOperation)
+        {
+            try
+            {
+                _client.EndSend(sendOperation);
             }
             catch (Exception exc)
             {
@@ -222,12 +234,18 @@ namespace evdaro.Communication.Tcp
                 {
                     case StreamSerializationModes.Binary:
                         if (binaryStreamSerialization == null)
+                        {
                             binaryStreamSerialization = new BinaryStreamSerializationProcessor(communicationSettings);
+                            binaryStreamSerialization.DeserializationException += BinaryStreamSerialization_DeserializationException;
+                        }
                         serializedObject = binaryStreamSerialization.GetSerializedObject(obj);
                         break;
                     case StreamSerializationModes.Json:
                         if (jsonStreamSerialization == null)
+                        {
                             jsonStreamSerialization = new JsonStreamSerializationProcessor(communicationSettings);
+                            jsonStreamSerialization.DeserializationException += BinaryStreamSerialization_DeserializationException;
+                        }
                         serializedObject = jsonStreamSerialization.GetSerializedObject(obj);
                         break;
                 }
@@ -268,12 +286,17 @@ namespace evdaro.Communication.Tcp
             catch (Exception exc)
             {
                 OnDebugOccured("Negotiating with the client failed: " + exc.Message);
+                Disconnect(true);
+                return;
             }
             OnConnectionStateChanged(enumConnectionState.Connected);
         }
 
         public void Disconnect(bool announceDisconnect)
         {
+            if (disconnected)
+                return;
+            disconnected = true;
             try
             {
                 _client.Close();
