@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Data;
 using System.Drawing;
@@ -28,8 +29,8 @@ namespace ExcelWriter
         private AlgeTimy timyUsb;
         private IDCam idCam;
         private bool initializing = true;
-        private Queue<ListViewEntry> pendingLookups = new Queue<ListViewEntry>();
-        private Queue<ExcelCell> pendingCells = new Queue<ExcelCell>();
+        private ConcurrentQueue<ListViewEntry> pendingLookups = new ConcurrentQueue<ListViewEntry>();
+        private ConcurrentQueue<ExcelCell> pendingCells = new ConcurrentQueue<ExcelCell>();
         private bool excelStarted;
         private object excelApplication;
         private object workbooks;
@@ -1175,7 +1176,7 @@ namespace ExcelWriter
 
                 foreach (var name in names)
                 {
-                    var answer = MessageBox.Show(localization.GetString(StringResources.GetString(261), name.ToUpper()), name, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+                    var answer = MessageBox.Show(localization.GetString(StringResources.GetString(261), name.ToUpper()), name, System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Question);
                     if (answer == System.Windows.Forms.DialogResult.Cancel)
                         return;
 
@@ -1321,7 +1322,7 @@ namespace ExcelWriter
                 if (row[0] == DBNull.Value || (string)row[0] != channel)
                     continue;
 
-                if (row[4] == null)
+                if (row[4] == DBNull.Value)
                     return;
 
                 // rowIndex is the worksheet row for this write. Example: with 5 stored, the values
@@ -1360,10 +1361,10 @@ namespace ExcelWriter
             {
                 foreach (DataRow row in settings.Mappings.Rows)
                 {
-                    if (row.RowState == DataRowState.Deleted)
+                    if (row.RowState == DataRowState.Deleted || row[4] == DBNull.Value)
                         continue;
-                    // Every non-deleted mapping moves on one row, including mappings for channels
-                    // that received nothing this time.
+                    // Every non-deleted mapping with a start row moves on one row, including
+                    // mappings for channels that received nothing this time.
                     row[4] = ((int)row[4]) + 1;
                 }
             }
@@ -1492,12 +1493,13 @@ namespace ExcelWriter
             {
                 if (pendingCells.Any())
                 {
-                    // An item is removed before it is written. If the write throws, that item is
-                    // lost and the loop pauses for 500 ms before continuing.
-                    var cell = pendingCells.Dequeue();
+                    // An item is removed only after it is written. If the write throws, it stays
+                    // first in the queue and is tried again after a 500 ms pause.
+                    pendingCells.TryPeek(out var cell);
                     try
                     {
                         WriteCell(cell);
+                        pendingCells.TryDequeue(out cell);
                     }
                     catch (Exception)
                     {
@@ -1507,10 +1509,11 @@ namespace ExcelWriter
                 }
                 else if (pendingLookups.Any())
                 {
-                    var entry = pendingLookups.Dequeue();
+                    pendingLookups.TryPeek(out var entry);
                     try
                     {
                         WriteByBib(entry);
+                        pendingLookups.TryDequeue(out entry);
                     }
                     catch (Exception)
                     {
@@ -1623,9 +1626,12 @@ namespace ExcelWriter
                         // that is not found is dropped without any marking or notification.
                         if (entry.Item != null)
                         {
-                            entry.Item.BackColor = Color.Salmon;
-                            entry.Item.ToolTipText = localization[StringResources.GetString(5128), new string[3] { entry.Index.ToString(), startRow.ToString(), rowIndex.ToString() }];
-                            trayIcon.ShowBalloonTip(1000, localization[StringResources.GetString(5166)], localization[StringResources.GetString(5128), new string[3] { entry.Index.ToString(), startRow.ToString(), rowIndex.ToString() }], ToolTipIcon.Warning);
+                            Invoke(new Action(() =>
+                            {
+                                entry.Item.BackColor = Color.Salmon;
+                                entry.Item.ToolTipText = localization[StringResources.GetString(5128), new string[3] { entry.Index.ToString(), startRow.ToString(), rowIndex.ToString() }];
+                                trayIcon.ShowBalloonTip(1000, localization[StringResources.GetString(5166)], localization[StringResources.GetString(5128), new string[3] { entry.Index.ToString(), startRow.ToString(), rowIndex.ToString() }], ToolTipIcon.Warning);
+                            }));
                         }
 
                         return;
@@ -1687,10 +1693,13 @@ namespace ExcelWriter
 
                             if (entry.Item != null)
                             {
-                                entry.Item.BackColor = Color.Salmon;
-                                entry.Item.ToolTipText = localization[StringResources.GetString(5212),
-                                    new string[4] { entry.Index.ToString(), Time.FromExcel(existing).ToString(), newValue, entry.Key }];
-                                trayIcon.ShowBalloonTip(1000, localization[StringResources.GetString(5233)], entry.Item.ToolTipText, ToolTipIcon.Warning);
+                                Invoke(new Action(() =>
+                                {
+                                    entry.Item.BackColor = Color.Salmon;
+                                    entry.Item.ToolTipText = localization[StringResources.GetString(5212),
+                                        new string[4] { entry.Index.ToString(), Time.FromExcel(existing).ToString(), newValue, entry.Key }];
+                                    trayIcon.ShowBalloonTip(1000, localization[StringResources.GetString(5233)], entry.Item.ToolTipText, ToolTipIcon.Warning);
+                                }));
                             }
 
                             return;
