@@ -1,13 +1,13 @@
 namespace ExcelWriter
 {
     /// <summary>
-    /// A value waiting to be written into Excel. Formula holds the column letters, null for the
+    /// A value waiting to be written into Excel. Column holds the column letters, null for the
     /// current selection; Row is one-based.
     /// </summary>
     public class ExcelCell
     {
         public object Value { get; set; }
-        public string Formula { get; set; }
+        public string Column { get; set; }
         public int Row { get; set; }
         public string NumberFormat { get; set; }
     }

@@ -1300,8 +1300,8 @@ namespace ExcelWriter
         {
             var entry = new ListViewEntry()
             {
-                Index = bib,
-                Key = channel,
+                Bib = bib,
+                Channel = channel,
                 Value = value,
                 Item = item
             };
@@ -1429,7 +1429,7 @@ namespace ExcelWriter
             var cell = new ExcelCell()
             {
                 Value = value,
-                Formula = column,
+                Column = column,
                 Row = row,
                 NumberFormat = StringResources.GetString(5489)
             };
@@ -1444,7 +1444,7 @@ namespace ExcelWriter
             var cell = new ExcelCell()
             {
                 Value = value,
-                Formula = column,
+                Column = column,
                 Row = row
             };
             pendingCells.Enqueue(cell);
@@ -1460,7 +1460,7 @@ namespace ExcelWriter
                 var cell = new ExcelCell()
                 {
                     Value = value,
-                    Formula = column,
+                    Column = column,
                     Row = row,
                     NumberFormat = StringResources.GetString(5305)
                 };
@@ -1471,7 +1471,7 @@ namespace ExcelWriter
                 var cell = new ExcelCell()
                 {
                     Value = value,
-                    Formula = column,
+                    Column = column,
                     Row = row,
                     NumberFormat = StringResources.GetString(5330)
                 };
@@ -1529,19 +1529,19 @@ namespace ExcelWriter
         }
 
         /// <summary>
-        /// Formula holds the column letters. Null means "the current Excel selection", with no
+        /// Column holds the column letters. Null means "the current Excel selection", with no
         /// fixed cell.
         /// </summary>
         private void WriteCell(ExcelCell cell)
         {
-            var target = GetCell(cell.Formula, cell.Row);
+            var target = GetCell(cell.Column, cell.Row);
             target.GetType().InvokeMember(StringResources.GetString(5363), BindingFlags.SetProperty, null, target, new object[] { cell.Value });
             if (!string.IsNullOrEmpty(cell.NumberFormat))
                 target.GetType().InvokeMember(StringResources.GetString(5369), BindingFlags.SetProperty, null, target, new object[] { cell.NumberFormat });
 
             // Only writes to the current selection move the cursor afterwards. Mapped writes leave
             // the selection where it is.
-            if (cell.Formula == null)
+            if (cell.Column == null)
             {
                 // Column and Row of the written cell are one-based. The configured increments are
                 // added only when positive, so zero or negative settings keep that axis unchanged.
@@ -1564,9 +1564,9 @@ namespace ExcelWriter
 
         /// <summary>
         /// Runs on the Excel worker thread. It finds the worksheet row whose bib cell equals
-        /// entry.Index, then queues the channel and value writes for that row. Only the first
-        /// mapping row whose channel matches entry.Key is handled, because every path inside the
-        /// loop ends with return.
+        /// entry.Bib, then queues the channel and value writes for that row. Only the first
+        /// mapping row whose channel matches entry.Channel is handled, because every path inside
+        /// the loop ends with return.
         /// </summary>
         private void WriteByBib(ListViewEntry entry)
         {
@@ -1576,7 +1576,7 @@ namespace ExcelWriter
                 if (row.RowState == DataRowState.Deleted)
                     continue;
 
-                if (row[0] == DBNull.Value || (string)row[0] != entry.Key)
+                if (row[0] == DBNull.Value || (string)row[0] != entry.Channel)
                     continue;
 
                 // The search starts at the row stored in mapping column 4. If that cell is null or
@@ -1613,8 +1613,8 @@ namespace ExcelWriter
                     {
                         emptyRows = 0;
                         // Bibs are compared as text. A cell that Excel reads as a number must
-                        // format to the same digits as entry.Index.ToString() to match.
-                        if (cellText.ToString() == entry.Index.ToString())
+                        // format to the same digits as entry.Bib.ToString() to match.
+                        if (cellText.ToString() == entry.Bib.ToString())
                         {
                             break;
                         }
@@ -1629,8 +1629,8 @@ namespace ExcelWriter
                             Invoke(new Action(() =>
                             {
                                 entry.Item.BackColor = Color.Salmon;
-                                entry.Item.ToolTipText = localization[StringResources.GetString(5128), new string[3] { entry.Index.ToString(), startRow.ToString(), rowIndex.ToString() }];
-                                trayIcon.ShowBalloonTip(1000, localization[StringResources.GetString(5166)], localization[StringResources.GetString(5128), new string[3] { entry.Index.ToString(), startRow.ToString(), rowIndex.ToString() }], ToolTipIcon.Warning);
+                                entry.Item.ToolTipText = localization[StringResources.GetString(5128), new string[3] { entry.Bib.ToString(), startRow.ToString(), rowIndex.ToString() }];
+                                trayIcon.ShowBalloonTip(1000, localization[StringResources.GetString(5166)], localization[StringResources.GetString(5128), new string[3] { entry.Bib.ToString(), startRow.ToString(), rowIndex.ToString() }], ToolTipIcon.Warning);
                             }));
                         }
 
@@ -1644,7 +1644,7 @@ namespace ExcelWriter
                 if (row[2] != null && row[2] != DBNull.Value && ((string)row[2]).Trim() != "")
                 {
                     // The channel text goes into the same worksheet row as the found bib.
-                    WriteText(entry.Key, (string)row[2], rowIndex);
+                    WriteText(entry.Channel, (string)row[2], rowIndex);
                 }
 
                 //Token: Column
@@ -1697,7 +1697,7 @@ namespace ExcelWriter
                                 {
                                     entry.Item.BackColor = Color.Salmon;
                                     entry.Item.ToolTipText = localization[StringResources.GetString(5212),
-                                        new string[4] { entry.Index.ToString(), Time.FromExcel(existing).ToString(), newValue, entry.Key }];
+                                        new string[4] { entry.Bib.ToString(), Time.FromExcel(existing).ToString(), newValue, entry.Channel }];
                                     trayIcon.ShowBalloonTip(1000, localization[StringResources.GetString(5233)], entry.Item.ToolTipText, ToolTipIcon.Warning);
                                 }));
                             }
