@@ -21,7 +21,7 @@ using evdaro.Competition;
 
 namespace ExcelWriter
 {
-    public class FormMain : System.Windows.Forms.Form
+    public class FormMain : Form
     {
         private Settings settings;
         private Timing timing;
@@ -146,7 +146,7 @@ namespace ExcelWriter
 
             settings = Program.CurrentSettings;
             localization = new evdaro.Localization.ResourceLocalization(StringResources.GetString(26094));
-            versionLabel.Text = localization[StringResources.GetString(25371), System.Windows.Forms.Application.ProductVersion.ToString()];
+            versionLabel.Text = localization[StringResources.GetString(25371), Application.ProductVersion];
 
             InitializeFromSettings();
 
@@ -278,7 +278,7 @@ namespace ExcelWriter
             //Initialize system tray icon
             trayIcon.BalloonTipIcon = ToolTipIcon.Info;
             trayIcon.BalloonTipTitle = StringResources.GetString(29705);
-            trayIcon.BalloonTipText = StringResources.GetString(30693) + System.Windows.Forms.Application.ProductVersion.ToString();
+            trayIcon.BalloonTipText = StringResources.GetString(30693) + Application.ProductVersion;
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace ExcelWriter
 
         private void Timing_SecondsOrPointsReceived(object sender, SecondsOrPointsEventArgs e)
         {
-            var item = new System.Windows.Forms.ListViewItem(e.BibInteger.ToString());
+            var item = new ListViewItem(e.BibInteger.ToString());
             item.UseItemStyleForSubItems = true;
             item.SubItems.Add(e.Channel);
             item.SubItems.Add(e.ValueString);
@@ -618,7 +618,7 @@ namespace ExcelWriter
 
         private void Timing_Speed(object sender, SpeedEventArgs e)
         {
-            var item = new System.Windows.Forms.ListViewItem(e.Bib);
+            var item = new ListViewItem(e.Bib);
             item.SubItems.Add(e.Channel);
             item.SubItems.Add(e.Speed.ToString(StringResources.GetString(17870)));
             item.SubItems.Add(localization.GetString(StringResources.GetString(17346)));
@@ -655,7 +655,7 @@ namespace ExcelWriter
             var channelType = e.ChannelType;
 
             //Eintrag in der History erstellen
-            var item = new System.Windows.Forms.ListViewItem(startNo.ToString());
+            var item = new ListViewItem(startNo.ToString());
             item.UseItemStyleForSubItems = true;
             item.SubItems.Add(channel);
             item.SubItems.Add(time.ToString(true));
@@ -761,7 +761,7 @@ namespace ExcelWriter
                     throw new NotSupportedException();
             }
 
-            var item = new System.Windows.Forms.ListViewItem(bib.ToString());
+            var item = new ListViewItem(bib.ToString());
             item.SubItems.Add(channel);
             item.SubItems.Add(time.GetTime(false));
             item.SubItems.Add(title);
@@ -796,7 +796,7 @@ namespace ExcelWriter
 
         private void BrowseButton_Click(object sender, EventArgs e)
         {
-            if (openFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            if (openFileDialog.ShowDialog() != DialogResult.OK)
                 return;
 
             OpenWorkbook(openFileDialog.FileName, !File.Exists(openFileDialog.FileName));
@@ -839,7 +839,7 @@ namespace ExcelWriter
                 Thread.CurrentThread.CurrentCulture = current;
                 Thread.CurrentThread.CurrentUICulture = Thread.CurrentThread.CurrentCulture;
 
-                System.Windows.Forms.MessageBox.Show(localization.GetString(StringResources.GetString(8675), ex.Message), localization.GetString(StringResources.GetString(8476)), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                MessageBox.Show(localization.GetString(StringResources.GetString(8675), ex.Message), localization.GetString(StringResources.GetString(8476)), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
@@ -1176,11 +1176,11 @@ namespace ExcelWriter
 
                 foreach (var name in names)
                 {
-                    var answer = MessageBox.Show(localization.GetString(StringResources.GetString(261), name.ToUpper()), name, System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Question);
-                    if (answer == System.Windows.Forms.DialogResult.Cancel)
+                    var answer = MessageBox.Show(localization.GetString(StringResources.GetString(261), name.ToUpper()), name, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+                    if (answer == DialogResult.Cancel)
                         return;
 
-                    if (answer != System.Windows.Forms.DialogResult.Yes)
+                    if (answer != DialogResult.Yes)
                         continue;
 
                     switch (name.Length)
@@ -1276,7 +1276,7 @@ namespace ExcelWriter
                 return;
 
             // Copies the value column, sub item 2, of the first selected history line.
-            System.Windows.Forms.Clipboard.SetText(historyList.SelectedItems[0].SubItems[2].Text);
+            Clipboard.SetText(historyList.SelectedItems[0].SubItems[2].Text);
         }
 
         private void SheetSelector_SelectedIndexChanged(object sender, EventArgs e)
@@ -1296,7 +1296,7 @@ namespace ExcelWriter
         /// in the event handler. item, when given, lets the worker mark the history line on
         /// failure.
         /// </summary>
-        private void EnqueueBibLookup(string channel, int bib, object value, System.Windows.Forms.ListViewItem item = null)
+        private void EnqueueBibLookup(string channel, int bib, object value, ListViewItem item = null)
         {
             var entry = new ListViewEntry()
             {
@@ -1609,12 +1609,12 @@ namespace ExcelWriter
                     var cellText = GetCellText(bibColumn, rowIndex);
 
                     //Check if bib available and stop if it equals the searched bib
-                    if (cellText != null && cellText.ToString() != "")
+                    if (cellText != null && cellText != "")
                     {
                         emptyRows = 0;
                         // Bibs are compared as text. A cell that Excel reads as a number must
                         // format to the same digits as entry.Bib.ToString() to match.
-                        if (cellText.ToString() == entry.Bib.ToString())
+                        if (cellText == entry.Bib.ToString())
                         {
                             break;
                         }
@@ -1669,7 +1669,7 @@ namespace ExcelWriter
 
                             if (text == null)
                                 break;
-                            if (text.ToString() == "")
+                            if (text == "")
                                 break;
                         }
                     }
@@ -1795,7 +1795,7 @@ namespace ExcelWriter
             return name;
         }
 
-        private void SettingsLink_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+        private void SettingsLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             var editor = new evdaro.UserInterface.EditSettings(settings);
             editor.ShowDialog();
@@ -1855,7 +1855,7 @@ namespace ExcelWriter
             dialog.ShowDialog();
         }
 
-        private void AdvancedSettingsLink_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+        private void AdvancedSettingsLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             var editor = new evdaro.UserInterface.EditSettings(settings);
             editor.ShowDialog();
