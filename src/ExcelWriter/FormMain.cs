@@ -625,18 +625,15 @@ namespace ExcelWriter
             historyList.Items.Add(item);
             item.EnsureVisible();
 
-            var channel = e.Channel;
-            var bibInteger = e.BibInteger;
-
             // A speed is written to the selection only in speed-to-selection mode, and never in
             // channel or runtime selection mode.
             if (advanceRowsRadio.Checked)
             {
-                WriteToMappedCells(channel, bibInteger, e.Speed);
+                WriteToMappedCells(e.Channel, e.BibInteger, e.Speed);
             }
             else if (findRowByBibRadio.Checked)
             {
-                EnqueueBibLookup(channel, bibInteger, e.Speed);
+                EnqueueBibLookup(e.Channel, e.BibInteger, e.Speed);
             }
             else if (speedToSelectionRadio.Checked)
             {
@@ -935,15 +932,15 @@ namespace ExcelWriter
         }
 
         /// <summary>
-        /// For chars after 'Z' it returns a fixed prefix string followed by a letter, with '[' (91)
-        /// mapped to 'A' (65). Only chars up to '[' are produced by the default mapping.
+        /// For chars after 'Z' it returns a fixed prefix string followed by a letter, with '['
+        /// mapped to 'A'. Only chars up to '[' are produced by the default mapping.
         /// </summary>
         private string GetColumnName(char column)
         {
             if (column <= 'Z')
                 return column.ToString();
 
-            return StringResources.GetString(13194) + ((char)(column - 91 + 65)).ToString();
+            return StringResources.GetString(13194) + ((char)(column - '[' + 'A')).ToString();
         }
 
         private void AdvanceRowsRadio_CheckedChanged(object sender, EventArgs e)
@@ -1756,19 +1753,19 @@ namespace ExcelWriter
         /// </summary>
         public static int GetColumnIndexFromName(string name)
         {
-            int iResult = 0;
-            var j = 1;
+            int result = 0;
+            var weight = 1;
             for (int i = name.Length - 1; i >= 0; i--)
             {
                 // Each character adds (letter - 'A' + 1) times the weight of its position. The
-                // weight j grows by 26 for each position, moving from right to left.
-                iResult += ((name[i] - 65 + 1) * j);
-                j *= 26;
+                // weight grows by 26 for each position, moving from right to left.
+                result += (name[i] - 'A' + 1) * weight;
+                weight *= 26;
             }
 
             // The sum is one-based, so subtracting 1 gives the zero-based index that
             // GetColumnNameFromIndex expects.
-            return iResult - 1;
+            return result - 1;
         }
 
         /// <summary>
@@ -1786,7 +1783,7 @@ namespace ExcelWriter
             while (remaining > 0)
             {
                 digit = (remaining - 1)%26;
-                name = ((char)(65 + digit)).ToString() + name;
+                name = ((char)('A' + digit)).ToString() + name;
                 // Subtracting the digit before dividing keeps exact multiples of 26 from adding an
                 // extra leading letter. Example: 26 gives digit 25 ('Z'), then (26-25)/26 = 0, so
                 // the loop stops.
